@@ -108,7 +108,7 @@ public class CameraController : MonoBehaviour
         // current value.
         if (m_player.isMoving())
         {
-            if (m_player.getMode() == PlayerController.PlayerMode.FAST)
+            if (m_player.getMode() == PlayerController.Mode.FAST)
             {
                 // Lerp moves m_slerpCameraFactor * deltaTime of the remaining gap each frame; with
                 // a factor of 2 at 60 fps, that is about 3.3%. Unity clamps the fraction to 1, so
