@@ -1,13 +1,13 @@
 namespace PlayerIOClient.Internal
 {
-    internal interface IProtoSerializable
+    internal interface Message
     {
         /// <summary>
         /// The size cache id passed here should be the one given to CalculateSize so cached lengths
         /// line up.
         /// </summary>
-        void Serialize(ProtoWriter writer, object sizeCacheId);
-        void Deserialize(ProtoReader reader);
+        void Serialize(MessageWriter writer, object sizeCacheId);
+        void Deserialize(MessageReader reader);
         int CalculateSize(object cacheId);
     }
 
