@@ -197,6 +197,11 @@ public class FacebookNetworkController:MonoBehaviour
 			// returns it afterwards. It reports true even if that fetch failed.
 			getUserData( (Dictionary<string, object> data) => 
 			{
+				if(data != null)
+				{
+					m_userName = (string)(data[NAME_KEY]);
+				}
+
 				if(m_onLoginAction !=null)
 				{
 					m_onLoginAction(true);
