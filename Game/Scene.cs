@@ -54,7 +54,15 @@ public class Scene
 
         // GUI before the game: PuffDivingGameController.load calls GameGUIController.instance.load().
         GameObject gui = Make("GUI", Root.transform);
-        Add<PuffDivingGameGuiController>(gui, c => { c.m_time = Label("Time", gui.transform, "0.000 S"); c.m_percentage = Label("Percentage", gui.transform, "0.00%"); });
+        UILabel time = Label("Time", gui.transform, "0.000 S");
+        Add<PuffDivingGameGuiController>(gui, c => { c.m_time = time; c.m_percentage = Label("Percentage", gui.transform, "0.00%"); });
+        Add<CloneUILabelText>(gui, c => { c.m_sourceLabel = time; c.m_targetLabel = Label("TimeShadow", gui.transform); });
+        // Mini-map: a second camera drawn into the screen area between two points that follow the game camera.
+        Add<UIViewport>(Make("MiniMap", gui.transform), v => {
+            v.sourceCamera = Camera; v.fullSize = 20;
+            v.topLeft = Make("MiniMapTopLeft", camGo.transform, 1.5f, 4.5f).transform;
+            v.bottomRight = Make("MiniMapBottomRight", camGo.transform, 2.8f, 1.5f).transform;
+        });
         Button("howtoplay", gui.transform, () => GameGUIController.instance.showHowToPlay());
 
         GameObject ui = Make("PopUps", Root.transform);
@@ -282,6 +290,11 @@ public class Scene
         endTrigger.tag = "End";
         Add<BoxCollider2D>(endTrigger, b => { b.isTrigger = true; b.size = new Vector2(10, 1); });
         GameObject cascade = Make("Cascade", root.transform);
+        // Side decoration: one 4-unit tile, stacked down to the level's end when the level first shows.
+        GameObject decoration = Make("Decoration", root.transform);
+        GameObject tile = Make("Leaves", decoration.transform, -2.9f, -2);
+        Add<SpriteRenderer>(tile, r => r.sprite = Sprite.Create(Tex("leaves"), new Rect(0, 0, 4, 4), new Vector2(0.5f, 0.5f), 1));
+        Add<TilingDecoration>(decoration, t => { t.firstElement = tile; t.m_lastPosition = end.transform; });
         Add<SpriteRenderer>(cascade);
         GameObject markers = Make("Markers", root.transform);
         foreach (var mk in marks)
