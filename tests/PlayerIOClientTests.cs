@@ -161,4 +161,17 @@ public class PlayerIOClientTests
         Assert.Equal(new[] { mainThread }, threads);
         Assert.True(server.Wait(5000));
     }
+
+    // A web API error reply reaches the error callback with the server's code and text.
+    [Fact]
+    public void SignInErrorReplyReachesTheErrorCallback()
+    {
+        using var server = new TestServer();
+        PlayerIO.ApiEndpoint = "http://127.0.0.1:" + server.Api;
+        PlayerIOError error = null;
+        PlayerIO.QuickConnect.FacebookOAuthConnect("game", "not-a-facebook-token", "", null, c => Assert.Fail("signed in"), e => error = e);
+        RunFramesUntil(() => error != null);
+        Assert.Equal(ErrorCode.InvalidAuth, error.ErrorCode);
+        Assert.Contains("Facebook", error.Message);
+    }
 }
