@@ -2,7 +2,6 @@
 // editor-only drawing (Gizmos, Debug.DrawLine, GeometryUtility), which draw nothing here.
 using System;
 using System.Collections.Generic;
-using System.Globalization;
 using System.IO;
 using System.Text.Json;
 
@@ -114,7 +113,7 @@ public static class PlayerPrefs
             return Values.TryGetValue(key, out string v) && v.Length > 0 && v[0] == type ? v.Substring(2) : null;
     }
 
-    public static void Save()
+    static void Save()
     {
         lock (s_lock)
         {
@@ -126,18 +125,6 @@ public static class PlayerPrefs
 
     public static void SetString(string key, string value) => Put(key, "s:" + value);
     public static string GetString(string key, string defaultValue = "") => Take(key, 's') ?? defaultValue;
-    public static void SetInt(string key, int value) => Put(key, "i:" + value.ToString(CultureInfo.InvariantCulture));
-    public static int GetInt(string key, int defaultValue = 0)
-    {
-        string v = Take(key, 'i');
-        return v == null ? defaultValue : int.Parse(v, CultureInfo.InvariantCulture);
-    }
-    public static void SetFloat(string key, float value) => Put(key, "f:" + value.ToString("R", CultureInfo.InvariantCulture));
-    public static float GetFloat(string key, float defaultValue = 0f)
-    {
-        string v = Take(key, 'f');
-        return v == null ? defaultValue : float.Parse(v, CultureInfo.InvariantCulture);
-    }
     public static bool HasKey(string key) { lock (s_lock) return Values.ContainsKey(key); }
     public static void DeleteKey(string key) => Put(key, null);
 }
