@@ -32,6 +32,7 @@ public class GameJobTests
         // Job 14 in the scene: SoundController, CloneUILabelText, UIViewport, TilingDecoration.
         string output = g.Output.ToString();
         Assert.Contains("[sound] countdown", output);
+        Assert.Matches("(?s)\\[sound\\] cloud.*\\[sound\\] vines.*\\[sound\\] tikiopen", output);
         Assert.Contains("[sound] win", output);
         Assert.Contains("TimeShadow: " + ((PuffDivingGameGuiController)GameGUIController.instance).m_time.text, s);
         Assert.NotEqual(new Rect(0, 0, 1, 1), g.Scene.Root.GetComponentsInChildren<UIViewport>(true)[0].camera.rect);

@@ -1,5 +1,5 @@
 // Stand-in of the Unity engine: 2D trigger colliders (Collider2D, CircleCollider2D, BoxCollider2D)
-// and the contact pass that sends OnTriggerEnter2D after LateUpdate.
+// and the contact pass that sends OnTriggerEnter2D after LateUpdate, to both objects of a new contact.
 using System;
 using System.Collections.Generic;
 
@@ -71,9 +71,10 @@ internal static class Physics2DLoop
             // An earlier handler may have switched one of them off: then there is no contact.
             if (!a.isActiveAndEnabled || !b.isActiveAndEnabled) continue;
             now.Add((Math.Min(a.m_id, b.m_id), Math.Max(a.m_id, b.m_id)));
+            // The later-created collider's object (an obstacle, not the player made before the level) hears first.
             List<Component> onA = Receivers(a.gameObject), onB = Receivers(b.gameObject);
-            foreach (Component r in onA) if (!r.m_destroyed) Engine.Call(r, "OnTriggerEnter2D", b);
             foreach (Component r in onB) if (!r.m_destroyed) Engine.Call(r, "OnTriggerEnter2D", a);
+            foreach (Component r in onA) if (!r.m_destroyed) Engine.Call(r, "OnTriggerEnter2D", b);
         }
         s_contacts = now;
     }
