@@ -30,6 +30,7 @@ public static class Program
         Directory.CreateDirectory(data);
         EngineHost.Setup(Path.GetFullPath(data));
         PlayerIOClient.PlayerIO.ApiEndpoint = api;
+        GoogleCloudMessagingStandIn.ServerAddress = api;
         FacebookStandIn.UsersFile = users == null ? null : Path.GetFullPath(users);
         FacebookStandIn.UserId = user;
 

@@ -212,7 +212,7 @@ public class GameJobTests
     }
 
     // Jobs 9 and 10: the friend's device registers its push endpoint; beating the friend's place
-    // opens the brag pop-up, and brag delivers a push to that very device.
+    // opens the brag pop-up, and brag delivers a push to that very device, which logs it.
     [Fact]
     public void BeatingAFriendBragsByPushToTheFriendsRegisteredDevice()
     {
@@ -238,5 +238,7 @@ public class GameJobTests
         Assert.Contains("DownName: Bernardina", s);
         Assert.Equal("clicked brag", ana.C.Click("brag"));
         Assert.True(ana.Until(() => server.Lines.Any(l => l.StartsWith("[push] to fb1002 via google-cloud-messaging device " + device + " :"))));
+        bern.Restart();
+        Assert.True(bern.Until(() => bern.Output.ToString().Contains("NOTIFICATION:\ntitle:Diving\nsubtitle:Ana has beaten your best dive!\n")), "the friend's device logs the brag");
     }
 }

@@ -81,6 +81,7 @@ sealed class TestGame
         EngineHost.Clear();
         EngineHost.Setup(Dir);
         PlayerIOClient.PlayerIO.ApiEndpoint = "http://127.0.0.1:" + (m_server?.Api ?? 9);
+        GoogleCloudMessagingStandIn.ServerAddress = PlayerIOClient.PlayerIO.ApiEndpoint;
         Scene = Scene.Build("127.0.0.1", m_server?.Room ?? 9);
         C = new Commands(Scene);
         C.Run("wait 0.1");

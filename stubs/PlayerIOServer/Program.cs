@@ -3,6 +3,8 @@
 // getPlayersData). Loopback only, state kept in memory while it runs.
 // Sign-in accepts only the Facebook stand-in's access tokens "fbstandin-<facebook id>"; the
 // PlayerIO user id is then "fb<facebook id>".
+// Each push delivery is kept by device id (the endpoint's identifier) until the Google Cloud Messaging
+// stand-in on that device takes it: GET /push/<device id> answers a JSON array of key/value objects.
 // Usage: PlayerIOServer [--api-port 8180] [--room-port 8184]
 using System;
 using System.Collections.Generic;
@@ -11,6 +13,7 @@ using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
+using System.Text.Json;
 using System.Threading;
 using PlayerIOClient;
 using PlayerIOClient.Internal;
@@ -63,6 +66,7 @@ namespace PlayerIOServer
         private readonly Dictionary<string, string> joinKeys = new Dictionary<string, string>(); // join key -> user id
         private readonly Dictionary<string, User> users = new Dictionary<string, User>();
         private readonly List<TcpClient> clients = new List<TcpClient>();
+        private readonly Dictionary<string, List<Dictionary<string, string>>> deliveries = new Dictionary<string, List<Dictionary<string, string>>>(); // device id -> not taken yet
 
         internal Server(int apiPort, int roomPort, Action<string> log)
         {
@@ -181,6 +185,7 @@ namespace PlayerIOServer
         private byte[] call(string method, byte[] body, string token)
         {
             if (method == "418") return facebookOAuthConnect(parse<FacebookOAuthConnectArgs>(body));
+            if (method.StartsWith("push/")) return takeDeliveries(method.Substring("push/".Length));
             string user;
             if (token == null || !tokens.TryGetValue(token, out user))
             {
@@ -295,9 +300,24 @@ namespace PlayerIOServer
                 string data = string.Join(", ", (n.Data ?? new List<KeyValuePairArgs>()).Select(d => d.Key + "=" + d.Value));
                 foreach (NotificationsEndpointArgs e in recipient.Endpoints)
                     if (e.Enabled && e.Type == n.EndpointType)
+                    {
                         Log("[push] to " + n.Recipient + " via " + e.Type + " device " + e.Identifier + " : " + data);
+                        var fields = new Dictionary<string, string>();
+                        foreach (KeyValuePairArgs d in n.Data ?? new List<KeyValuePairArgs>()) fields[d.Key] = d.Value;
+                        List<Dictionary<string, string>> waiting;
+                        if (!deliveries.TryGetValue(e.Identifier, out waiting)) deliveries[e.Identifier] = waiting = new List<Dictionary<string, string>>();
+                        waiting.Add(fields);
+                    }
             }
             return ok(new NotificationsSendResult());
+        }
+
+        private byte[] takeDeliveries(string device)
+        {
+            List<Dictionary<string, string>> waiting;
+            if (!deliveries.TryGetValue(device, out waiting)) waiting = new List<Dictionary<string, string>>();
+            deliveries.Remove(device);
+            return Encoding.UTF8.GetBytes(JsonSerializer.Serialize(waiting));
         }
 
         #endregion
