@@ -297,13 +297,14 @@ namespace PlayerIOServer
             {
                 User recipient;
                 if (n.Recipient == null || !users.TryGetValue(n.Recipient, out recipient)) continue;
-                string data = string.Join(", ", (n.Data ?? new List<KeyValuePairArgs>()).Select(d => d.Key + "=" + d.Value));
+                List<KeyValuePairArgs> pairs = n.Data ?? new List<KeyValuePairArgs>();
+                string data = string.Join(", ", pairs.Select(d => d.Key + "=" + d.Value));
+                var fields = new Dictionary<string, string>();
+                foreach (KeyValuePairArgs d in pairs) fields[d.Key] = d.Value;
                 foreach (NotificationsEndpointArgs e in recipient.Endpoints)
                     if (e.Enabled && e.Type == n.EndpointType)
                     {
                         Log("[push] to " + n.Recipient + " via " + e.Type + " device " + e.Identifier + " : " + data);
-                        var fields = new Dictionary<string, string>();
-                        foreach (KeyValuePairArgs d in n.Data ?? new List<KeyValuePairArgs>()) fields[d.Key] = d.Value;
                         List<Dictionary<string, string>> waiting;
                         if (!deliveries.TryGetValue(e.Identifier, out waiting)) deliveries[e.Identifier] = waiting = new List<Dictionary<string, string>>();
                         waiting.Add(fields);
@@ -315,8 +316,7 @@ namespace PlayerIOServer
         private byte[] takeDeliveries(string device)
         {
             List<Dictionary<string, string>> waiting;
-            if (!deliveries.TryGetValue(device, out waiting)) waiting = new List<Dictionary<string, string>>();
-            deliveries.Remove(device);
+            if (!deliveries.Remove(device, out waiting)) waiting = new List<Dictionary<string, string>>();
             return Encoding.UTF8.GetBytes(JsonSerializer.Serialize(waiting));
         }
 
