@@ -162,7 +162,8 @@ public class PlayerIOClientTests
         Assert.True(server.Wait(5000));
     }
 
-    // A web API error reply reaches the error callback with the server's code and text.
+    // A web API error reply reaches the error callback with the server's code and text; an error
+    // report reaches the server.
     [Fact]
     public void SignInErrorReplyReachesTheErrorCallback()
     {
@@ -173,5 +174,9 @@ public class PlayerIOClientTests
         RunFramesUntil(() => error != null);
         Assert.Equal(ErrorCode.InvalidAuth, error.ErrorCode);
         Assert.Contains("Facebook", error.Message);
+
+        // An error report goes out as method 50 by the callback form, which the Unity transport allows.
+        new NS.UnityNetworkServices(PlayerIO.ApiEndpoint).WriteError("game", "failed", "", "", null);
+        RunFramesUntil(() => server.Lines.Any(l => l.StartsWith("[api] 50 ")));
     }
 }

@@ -49,8 +49,8 @@ namespace PlayerIOClient.Internal
 			Call<CreateJoinRoomArgs, CreateJoinRoomInfo, PlayerIOError>(27, c, onSuccess == null ? null : new Callback<CreateJoinRoomInfo>((returnValue) => onSuccess(returnValue)), onError);
 		}
 		/// <summary>
-		/// Reports an error as method 50 through the blocking overload and discards the empty
-		/// result.
+		/// Reports an error as method 50 through the callback form, as the Unity transport
+		/// allows no blocking call; the empty result is discarded and a failure is only logged.
 		/// </summary>
 		public void WriteError(string source, string error, string details, string stacktrace, Dictionary<string, string> extraData)
 		{
@@ -61,7 +61,7 @@ namespace PlayerIOClient.Internal
 			c.Stacktrace = stacktrace;
 			c.ExtraData = Converter.Convert(extraData);
 
-			Call<WriteErrorRequest, WriteErrorResult, PlayerIOError>(50, c);
+			Call<WriteErrorRequest, WriteErrorResult, PlayerIOError>(50, c, null, null);
 		}
 		/// <summary>
 		/// Asks for the notification endpoints as method 213. lastVersion is left off the wire when
