@@ -154,7 +154,8 @@ public class GameJobTests
         Assert.True(g.Until(() => DataController.instance.isLogged() && DataController.instance.isConnected()));
     }
 
-    // Job 7: a best made offline waits, goes up after sign-in; a new best made signed in goes up at once.
+    // Job 7: a best made offline waits, goes up after sign-in; a new best made signed in goes up at
+    // once, and waits when the server cannot be reached.
     [Fact]
     public void BestsAreUploadedAtOnceOrAfterSignInWhenMadeOffline()
     {
@@ -171,6 +172,14 @@ public class GameJobTests
         g.Play(1);
         g.C.Run("wait 15");
         Assert.True(g.Until(() => server.Lines.Any(l => l.StartsWith("[room] saveLevelData fb1001 level 1: percentage="))));
+
+        // The server goes away while signed in: a new best whose stored one cannot be loaded waits.
+        server.Dispose();
+        var best = new DataItem();
+        best.set(PuffDivingGameController.SECONDS_KEY, 1f);
+        best.set(PuffDivingGameController.PERCENTAGE_KEY, 100f);
+        DataController.instance.addResult(best, 0);
+        Assert.True(g.Until(() => EncryptedPlayerPrefs.hasKey(DataController.MUSTSYNCHRONIZE_KEY + 0)));
     }
 
     // Jobs 8 and 13: a friend's result reaches another player's leaderboard with Facebook names,

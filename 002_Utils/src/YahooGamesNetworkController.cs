@@ -290,6 +290,10 @@ public class YahooGamesNetworkController:MonoBehaviour
 					onSendResultAction(true);
 				}
 				
+			}, delegate(PlayerIOError error)
+			{
+				// The stored result could not be read, so nothing was sent.
+				onSendResultAction(false);
 			});	
 		}
 		else
