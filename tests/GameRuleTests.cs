@@ -62,6 +62,18 @@ public class ResultRuleTests
         foreach (string plain in new[] { "BESTRESULT", "points", "1234567", "6.25", "Zacarias" })
             Assert.DoesNotContain(plain, prefs);
     }
+
+    // A cached leaderboard saved with fewer tracks than the game has loads, the other tracks empty.
+    [Fact]
+    public void PlayersFileWithFewerTracksLoadsTheOthersEmpty()
+    {
+        var g = new TestGame(null);
+        File.WriteAllText(Path.Combine(g.Dir, DataController.PLAYERSDATA_FILENAME), "[{\"fb9\":{\"percentage_float\":50}}]");
+        EncryptedPlayerPrefs.setInt(DataController.PLAYERSDATA_SAVED, 0);
+        g.Restart();
+        Assert.Equal(50f, DataController.instance.getLevelPlayersData(0)["fb9"].get<float>("percentage"));
+        Assert.Empty(DataController.instance.getLevelPlayersData(1));
+    }
 }
 
 public class NetworkRuleTests

@@ -585,10 +585,11 @@ public class DataController : MonoBehaviour
         {
             // File layout: a JSON array indexed by level. Each element is an object mapping a
             // player id to an object whose keys are "<field>_<type>", such as {"points_int": 120}.
+            // A level missing from the file reads as an empty object.
             JSONArray playerDataJSON = (JSONArray)JSONNode.LoadFromFile(Application.persistentDataPath + Path.DirectorySeparatorChar + PLAYERSDATA_FILENAME);
 
             Dictionary<string, DataItem>[] playersData = new Dictionary<string, DataItem>[GameController.instance.getLevelCount()];
-            for (int i = 0; i < playerDataJSON.Count; i++)
+            for (int i = 0; i < playersData.Length; i++)
             {
                 Dictionary<string, DataItem> playersLevelData = new Dictionary<string, DataItem>();
                 foreach (string playerId in playerDataJSON[i].Keys)
