@@ -37,6 +37,17 @@ public class GameJobTests
         Assert.Contains("TimeShadow: " + ((PuffDivingGameGuiController)GameGUIController.instance).m_time.text, s);
         Assert.NotEqual(new Rect(0, 0, 1, 1), g.Scene.Root.GetComponentsInChildren<UIViewport>(true)[0].camera.rect);
         Assert.Contains(g.Scene.Root.GetComponentsInChildren<TilingDecoration>(true), t => t.transform.childCount > 1);
+
+        // Again with long frames once the end is reached: a step past the end point still wins.
+        g.C.Run("wait 1");
+        g.C.Click("retry");
+        bool played = false;
+        for (int i = 0; i < 450 && !(played && !Player.isPlaying()); i++) {
+            g.C.Frame();
+            played |= Player.isPlaying();
+        }
+        for (int i = 0; i < 100 && !g.Screen().Contains("open: results"); i++) EngineHost.Step(0.14f);
+        Assert.Contains("message: win", g.Screen());
     }
 
     // Job 2: holding a touch far right steers around track 1's rock, up to the side limit; a

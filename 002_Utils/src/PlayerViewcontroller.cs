@@ -45,9 +45,9 @@ public class PlayerViewcontroller : MonoBehaviour
 	{
 		if(m_endWinAnimation)
 		{
-			// Moves until within 0.2 of the target height, then hides the player and reports a
-			// win.
-			if(Mathf.Abs(m_orientationPoint.y - transform.position.y)>0.2f)
+			// Moves until within 0.2 of the target height or past it, then hides the player and
+			// reports a win.
+			if(Mathf.Abs(m_orientationPoint.y - transform.position.y)>0.2f && (m_orientationPoint.y - transform.position.y)*m_endSpeed.y>0f)
 			{
 				transform.Translate(m_endSpeed*Time.deltaTime);
 			}
