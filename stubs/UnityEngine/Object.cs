@@ -88,6 +88,8 @@ public sealed class GameObject : Object
     public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
     public Component AddComponent(Type type)
     {
+        // As in Unity, the bare script base class is not a component one can add: an error and null.
+        if (type == typeof(MonoBehaviour)) { Debug.LogError("AddComponent: MonoBehaviour itself cannot be added"); return null; }
         foreach (RequireComponent r in type.GetCustomAttributes(typeof(RequireComponent), true))
             if (GetComponent(r.m_Type0) == null) AddComponent(r.m_Type0);
         Component c = Engine.Create(type, this);

@@ -14,6 +14,9 @@ namespace Utils
 		private static Dictionary<string,Texture2D> m_imagesData = new Dictionary<string,Texture2D>();
 		private static MonoBehaviour m_coroutinneObject;
 
+		// Unity adds no bare MonoBehaviour, so the coroutine host is this empty script.
+		private class CoroutineObject : MonoBehaviour { }
+
 		public Image ()
 		{
 
@@ -71,7 +74,7 @@ namespace Utils
 			{
 				// Coroutines need a host component that survives scene loads, so one hidden object
 				// is made once and reused.
-				m_coroutinneObject = new GameObject().AddComponent<MonoBehaviour>();
+				m_coroutinneObject = new GameObject().AddComponent<CoroutineObject>();
 				m_coroutinneObject.hideFlags = HideFlags.HideInHierarchy;
 				UnityEngine.Object.DontDestroyOnLoad(m_coroutinneObject);
 			}
