@@ -220,6 +220,27 @@ public class InputRuleTests
     }
 }
 
+public class ObstacleRuleTests
+{
+    // Clouds and macaws moving left bounce back inside the left limit, also a positive one.
+    [Fact]
+    public void CloudsAndMacawsBounceInsideAPositiveLeftLimit()
+    {
+        var g = new TestGame(null);
+        g.Play(0);
+        var marker = Scene.Add<LevelObstacleMarker>(Scene.Make("marker", null, 1.02f), m => {
+            m.m_speed = -1; m.m_minPositionX = 1; m.m_maxPositionX = 3; });
+        EngineHost.Step(0.1f);
+        foreach (LevelObstacle o in new LevelObstacle[] { g.Scene.Root.GetComponentsInChildren<CloudObstacle>(true)[0],
+            g.Scene.Root.GetComponentsInChildren<MacawObstacle>(true)[0] })
+        {
+            o.load(marker);
+            o.tick();
+            Assert.Equal(1.08f, o.transform.position.x, 4);
+        }
+    }
+}
+
 public class PopUpRuleTests
 {
     // Show and hide are ignored while the pop-up's tween runs.

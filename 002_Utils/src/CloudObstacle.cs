@@ -114,10 +114,11 @@ public class CloudObstacle : LevelObstacle   {
                     // Bounce when this frame's step would cross the left limit. The limits are
                     // world x, not offsets from the marker.
                     if (transform.position.x + m_speed * Time.deltaTime < m_marker.m_minPositionX) {
-                        // The sign flips before the new x is computed, so the expression below
-                        // reads the new rightward speed.
                         m_speed = -m_speed;
-                        transform.position = new Vector3(-(m_marker.m_minPositionX + Mathf.Abs(m_marker.m_minPositionX + (transform.position.x + m_speed * Time.deltaTime))),
+                        // m_speed is already positive here, so Mathf.Abs recovers this frame's
+                        // step and the overshoot is mirrored back inside the limit. Example: min
+                        // -2.89, x -2.85 and step 0.1 give -2.95, which is placed at -2.83.
+                        transform.position = new Vector3(m_marker.m_minPositionX + Mathf.Abs(m_marker.m_minPositionX - (transform.position.x - Mathf.Abs(m_speed) * Time.deltaTime)),
                             transform.position.y,
                             transform.position.z);
 
