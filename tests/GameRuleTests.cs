@@ -259,6 +259,27 @@ public class PopUpRuleTests
         g.C.Run("wait 0.5");
         Assert.False(brag.gameObject.activeSelf);
     }
+
+    class ShowAgainWhenHidden : PopUp { public void Arm() { m_hideEndAction = show; } }
+
+    // A show started by the hide-end action opens the pop-up again: its tween runs to the end.
+    [Fact]
+    public void AShowStartedWhenTheHideEndsOpensThePopUpAgain()
+    {
+        var g = new TestGame(null);
+        var p = Scene.Add<ShowAgainWhenHidden>(Scene.Make("again", g.Scene.Root.transform), c => {
+            c.m_panel = Scene.Make("panel", c.transform);
+            c.m_background = Scene.Make("background", c.transform);
+            Scene.Add<UISprite>(c.m_background);
+            c.m_showDuration = c.m_hideDuration = 0.3f;
+            c.m_hideEndPosition = new Vector3(0, -1000, 0);
+        });
+        p.Arm();
+        p.hide();
+        g.C.Run("wait 1");
+        Assert.True(p.gameObject.activeSelf);
+        Assert.Equal(Vector3.zero, p.m_panel.transform.localPosition);
+    }
 }
 
 // Job 14: utilities outside the scene.

@@ -120,7 +120,9 @@ public class PopUp : MonoBehaviour
 		if (m_hideEndAction != null)
 			m_hideEndAction ();
 		
-		// Runs after the callback, so the callback sees the popup still active.
-		gameObject.SetActive (false);
+		// Runs after the callback, so the callback sees the popup still active. A show or hide
+		// that the callback started keeps it active, so that its tweens can finish.
+		if (m_canBeUsed)
+			gameObject.SetActive (false);
 	}
 }
