@@ -328,6 +328,23 @@ public class UtilityTests
         Assert.True(a == null);
     }
 
+    // A paused loop's source taken over by playAtPoint or playDelayed plays that sound once.
+    [Fact]
+    public void ATakenOverLoopSourcePlaysOnce()
+    {
+        new TestGame(null);
+        SoundController sound = SoundController.instance;
+        foreach (Action<AudioClip> play in new Action<AudioClip>[] { c => sound.playAtPoint(c, Vector3.zero), c => sound.playDelayed(c, 0.1f) })
+        {
+            AudioClip loop = AudioClip.Create("loop", 800, 1, 8000, false), once = AudioClip.Create("once", 800, 1, 8000, false);
+            sound.playLoop(loop);
+            sound.pause(loop);
+            play(once);
+            EngineHost.Step(1f);
+            Assert.DoesNotContain(sound.GetComponentsInChildren<AudioSource>(), s => s.isPlaying);
+        }
+    }
+
     [Fact]
     public void Md5IsLowerHexWithZeroPaddedBytesAndToAsciiReplacesOthers()
     {

@@ -67,6 +67,7 @@ public class SoundController : MonoBehaviour
         source.gameObject.transform.position = position;
         source.clip = clip;
         source.volume = volume;
+        source.loop = false;
         playSource( source );
     }
 
@@ -75,6 +76,7 @@ public class SoundController : MonoBehaviour
         AudioSource source = getFreeAudioSource();
         source.clip = clip;
         source.volume = volume;
+        source.loop = false;
         playSource( source, delayed );
     }
 
@@ -95,8 +97,8 @@ public class SoundController : MonoBehaviour
         AudioSource source = getClipAudioSource( clip );
         if (source != null) {
             source.Stop();
-            // playAtPoint and playDelayed never set loop, so clearing it here keeps a reused
-            // source from looping them.
+            // Every play call but playLoop clears loop as well, so a reused source never loops
+            // a one-shot sound.
             if (source.loop) source.loop = false;
         }
     }
