@@ -226,6 +226,10 @@ public class GameJobTests
         Assert.Contains("Ana", File.ReadAllText(Path.Combine(bern.Dir, DataController.PLAYERSDATA_FILENAME)));
         Assert.True(bern.Until(() => Directory.GetFiles(Path.Combine(bern.Dir, "cache"), "*.png").Length > 0));
         Assert.NotSame(DataController.instance.defaultPlayerTexture, row.m_image.mainTexture);
+        // Asked without a callback, for a player with a picture and one without.
+        DataController.instance.getPlayerAvatarTexture(DataController.instance.getLevelPlayersData(0)["fb1001"]);
+        DataController.instance.getPlayerAvatarTexture(new DataItem());
+        Assert.DoesNotContain("NullReferenceException", bern.Output.ToString());
         bern.C.Run("swipe right");
         bern.C.Run("wait 0.1");
         Assert.Contains("TrackName: Canyon", bern.Screen());

@@ -473,12 +473,12 @@ public class DataController : MonoBehaviour
             {
                 Utils.Image.downloadImage(playerData.get<String>("image"), onGetPlayerAvatarTexture, true);
             }
-            else
+            else if (onGetPlayerAvatarTexture != null)
             {
                 onGetPlayerAvatarTexture(defaultPlayerTexture);
             }
         }
-        else
+        else if (onGetPlayerAvatarTexture != null)
         {
             onGetPlayerAvatarTexture(defaultPlayerTexture);
         }

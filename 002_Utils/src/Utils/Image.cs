@@ -90,7 +90,8 @@ namespace Utils
 			{
 				// Cached images return without yielding, so the callback can run before
 				// downloadImage returns to its caller.
-				onGetTexture(texture);
+				if (onGetTexture != null)
+					onGetTexture(texture);
 			}
 			else
 			{
@@ -107,7 +108,8 @@ namespace Utils
 						if (cache)
 							saveImage(texture, Cryptography.md5(url));
 						
-						onGetTexture(texture);
+						if (onGetTexture != null)
+							onGetTexture(texture);
 					}
 				}
 				else
