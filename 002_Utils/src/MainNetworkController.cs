@@ -175,13 +175,17 @@ public class MainNetworkController : MonoBehaviour
 					                                                  	{	
 						                                                  	// This reads the cached user data without a
 						                                                  	// callback. It is null until the first fetch
-						                                                  	// completes, which would make the loop below throw.
+						                                                  	// completes; the player's row then keeps the
+						                                                  	// backend values.
 						                                                  	Dictionary<string,object> facebookUserData = m_facebookController.getUserData();
 						                                                  	ygnPlayersData[k][playerId].set(ISPLAYER_KEY,true);
 						                                                  	
-						                                                  	foreach (KeyValuePair<string,object> data in facebookUserData)
+						                                                  	if(facebookUserData != null)
 						                                                  	{
-							                                                  	ygnPlayersData[k][playerId].set(data.Key,data.Value);
+						                                                  		foreach (KeyValuePair<string,object> data in facebookUserData)
+						                                                  		{
+							                                                  		ygnPlayersData[k][playerId].set(data.Key,data.Value);
+						                                                  		}
 						                                                  	}
 					                                                  	}
 					                                                  }
