@@ -201,9 +201,9 @@ public class MainNetworkController : MonoBehaviour
 	}
 	public string getPlayerId()
 	{
-		// The Facebook id is reset to an empty string on login and never set to null, so this can
-		// return just "fb" before login finishes.
-		if(m_facebookController.getUserId() != null)
+		// The Facebook id is reset to an empty string on login and never set to null, so an empty
+		// id counts as none until login finishes.
+		if(!string.IsNullOrEmpty(m_facebookController.getUserId()))
 		{
 			return "fb" + m_facebookController.getUserId();
 		}
