@@ -83,6 +83,7 @@ public class JostickController : MonoBehaviour
                     // Began only sets the centre. Axes first update on the next Moved or
                     // Stationary.
                     m_initPosition = m_currentPosition;
+                    m_touching = true;
                     break;
                 case TouchPhase.Moved:
                     updateInfo();
