@@ -516,21 +516,21 @@ public class YahooGamesNetworkController:MonoBehaviour
 		for(int i = 0; i < playersData.Length;i++)
 		{
 
-			// Single-level callbacks fire only for levels that appear in the reply and are not
-			// cleared afterwards.
+			// Single-level callbacks fire only for levels that appear in the reply, and once.
 			if(levels.Contains(i) && playersData[i] != null && m_onGetPlayersDataAction[i] != null)
 			{
 				m_onGetPlayersDataAction[i](playersData[i]);
+				m_onGetPlayersDataAction[i] = null;
 			}
 
 		}
 
-		// The all-levels callback is kept after use, so it also fires on replies to single-level
-		// requests.
+		// The all-levels callback fires once, so not on replies to later single-level requests.
 		if(m_onGetAllPlayersDataAction != null)
 		{
 			//Llama las notificaciones de los datos recibidos
 			m_onGetAllPlayersDataAction(playersData);
+			m_onGetAllPlayersDataAction = null;
 		}
 	}
 	
